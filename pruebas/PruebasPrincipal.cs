@@ -18,14 +18,14 @@ namespace ReiniciarClave.Pruebas
     {
         public const string Cadena = "Data Source=127.0.0.1,14330; Initial Catalog=AudiRisk; User Id=alvozo; Password=Alvozo2026";
         private readonly Process proceso;
+        private readonly string datos = Path.Combine(Path.GetTempPath(), "reiniciarclave-" + Guid.NewGuid());
 
         public ServidorSql()
         {
             string raiz = AppDomain.CurrentDomain.BaseDirectory;
             while (!Directory.Exists(Path.Combine(raiz, "stubs")))
                 raiz = Path.GetDirectoryName(raiz);
-            string datos = Path.Combine(Path.GetTempPath(), "reiniciarclave-" + Guid.NewGuid());
-            this.proceso = Process.Start(new ProcessStartInfo("/usr/bin/python3", "stubs/servidor_sql.py --puerto 14330 --datos \"" + datos + "\"")
+            this.proceso = Process.Start(new ProcessStartInfo("/usr/bin/python3", "stubs/servidor_sql.py --puerto 14330 --datos \"" + this.datos + "\"")
             {
                 WorkingDirectory = raiz,
                 UseShellExecute = false,
@@ -37,6 +37,7 @@ namespace ReiniciarClave.Pruebas
         public void Dispose()
         {
             this.proceso.Kill();
+            Directory.Delete(this.datos, true);
         }
     }
 

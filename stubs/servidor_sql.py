@@ -95,7 +95,7 @@ def error(numero, mensaje, clase=16):
 
 def resultado(nombres, filas):
     """COLMETADATA y ROW con los tipos tomados de los valores: int, float, nvarchar o NULL."""
-    tipos, meta = [], struct.pack('<BH', 0x81, len(nombres))
+    tipos, salida = [], struct.pack('<BH', 0x81, len(nombres))
     for i, nombre in enumerate(nombres):
         valores = [f[i] for f in filas if f[i] is not None]
         clases = {type(v) for v in valores}
@@ -107,20 +107,20 @@ def resultado(nombres, filas):
         else:
             tipo, info = 's', b'\xE7' + struct.pack('<H', 8000) + COLACION
         tipos.append(tipo)
-        meta += struct.pack('<IH', 0, 1) + info + b_varchar(nombre)
+        salida += struct.pack('<IH', 0, 1) + info + b_varchar(nombre)
     for fila in filas:
-        meta += b'\xD1'
+        salida += b'\xD1'
         for tipo, v in zip(tipos, fila):
             if v is None:
-                meta += b'\xFF\xFF' if tipo == 's' else b'\x00'
+                salida += b'\xFF\xFF' if tipo == 's' else b'\x00'
             elif tipo == 's':
                 b = str(v).encode('utf-16-le')
-                meta += struct.pack('<H', len(b)) + b
+                salida += struct.pack('<H', len(b)) + b
             elif tipo == 'f':
-                meta += b'\x08' + struct.pack('<d', v)
+                salida += b'\x08' + struct.pack('<d', v)
             else:
-                meta += bytes([tipo]) + v.to_bytes(tipo, 'little', signed=True)
-    return meta
+                salida += bytes([tipo]) + v.to_bytes(tipo, 'little', signed=True)
+    return salida
 
 
 # --- Bases de datos ---
@@ -224,33 +224,17 @@ def leer_parametros(d):
         nombre = d[pos + 1:pos + 1 + 2 * largo].decode('utf-16-le')
         pos += 2 + 2 * largo
         tipo = d[pos]
-        if tipo in (0xE7, 0xEF, 0xA7, 0xAF):
-            codificacion = 'utf-16-le' if tipo in (0xE7, 0xEF) else 'latin-1'
-            maximo = struct.unpack_from('<H', d, pos + 1)[0]
-            pos += 8
-            if maximo == 0xFFFF:
-                total, b = struct.unpack_from('<Q', d, pos)[0], b''
-                pos += 8
-                while total != 2**64 - 1:
-                    trozo = struct.unpack_from('<I', d, pos)[0]
-                    b, pos = b + d[pos + 4:pos + 4 + trozo], pos + 4 + trozo
-                    if not trozo:
-                        break
-                valor = None if total == 2**64 - 1 else b.decode(codificacion)
-            else:
-                largo = struct.unpack_from('<H', d, pos)[0]
-                valor = None if largo == 0xFFFF else d[pos + 2:pos + 2 + largo].decode(codificacion)
-                pos += 2 + (0 if largo == 0xFFFF else largo)
+        if tipo in (0xE7, 0xEF):
+            # NVARCHAR o NCHAR: largo máximo y colación, luego el largo y el texto.
+            largo = struct.unpack_from('<H', d, pos + 8)[0]
+            valor = None if largo == 0xFFFF else d[pos + 10:pos + 10 + largo].decode('utf-16-le')
+            pos += 10 + (0 if largo == 0xFFFF else largo)
         else:
+            # INTN o BITN: largo máximo, largo y el número.
             largo = d[pos + 2]
             b = d[pos + 3:pos + 3 + largo]
             pos += 3 + largo
-            if not largo:
-                valor = None
-            elif tipo == 0x6D:
-                valor = struct.unpack('<d' if largo == 8 else '<f', b)[0]
-            else:
-                valor = int.from_bytes(b, 'little', signed=True)
+            valor = int.from_bytes(b, 'little', signed=True) if largo else None
         valores.append((nombre, valor))
     return valores
 
