@@ -179,6 +179,12 @@ namespace ReiniciarClave.Pruebas
             CargarUsuarios();
             Assert.Empty(this.Conectar(true, true));
             Assert.Equal(new[] { "gen1|Carlos Mora" }, this.Listado());
+
+            // El punto y coma y el signo igual son parte de la contraseña, no de la cadena de conexión.
+            this.Control<TextBox>("TextBox3").Text = "auditor";
+            this.Control<TextBox>("TextBox4").Text = "Audi;Risk=2026";
+            Assert.Empty(Responder(this.Control<Button>("Button2").PerformClick));
+            Assert.Equal(new[] { "gen1|Carlos Mora" }, this.Listado());
         }
 
         [Fact]
@@ -209,7 +215,22 @@ namespace ReiniciarClave.Pruebas
             DataGridView grilla = this.Control<DataGridView>("DataGridView1");
             grilla.CurrentCell = grilla.Rows[0].Cells["login"];
             this.Control<TextBox>("TextBox5").Text = "Nueva2026";
-            List<string> mensajes = Responder(this.Control<Button>("Button1").PerformClick);
+
+            // Si la actualización falla, la configuración no se da por finalizada.
+            List<string> mensajes;
+            Fila("ALTER TABLE Usuario RENAME TO UsuarioAparte");
+            try
+            {
+                mensajes = Responder(this.Control<Button>("Button1").PerformClick);
+            }
+            finally
+            {
+                Fila("ALTER TABLE UsuarioAparte RENAME TO Usuario");
+            }
+            Assert.StartsWith("Se presentó un error con el mensaje: ", mensajes.Last());
+            Assert.Equal("Activar usuario", this.Control<Button>("Button1").Text);
+
+            mensajes = Responder(this.Control<Button>("Button1").PerformClick);
 
             Assert.Equal("Configuración finalizada", mensajes.Last());
             Assert.Equal("Salir", this.Control<Button>("Button1").Text);
@@ -223,13 +244,16 @@ namespace ReiniciarClave.Pruebas
         }
 
         [Fact]
-        public void UnaContrasenaSinNumerosSeRechazaSinEscribir()
+        public void UnaContrasenaSinNumerosOSinLetrasSeRechazaSinEscribir()
         {
             CargarUsuarios();
             this.Conectar(false, false);
             this.Control<TextBox>("TextBox5").Text = "SinNumeros";
             List<string> mensajes = Responder(this.Control<Button>("Button1").PerformClick);
 
+            Assert.StartsWith("La contraseña debe consistir de una combinación entre números y letras.", Assert.Single(mensajes));
+            this.Control<TextBox>("TextBox5").Text = "20262026";
+            mensajes = Responder(this.Control<Button>("Button1").PerformClick);
             Assert.StartsWith("La contraseña debe consistir de una combinación entre números y letras.", Assert.Single(mensajes));
             Assert.Equal(DBNull.Value, Fila("SELECT Password FROM Usuario WHERE idUsuario = @p0", 1)[0]);
         }

@@ -37,7 +37,7 @@ namespace ReiniciarClave
             this.InitializeComponent();
         }
 
-        private void ActualizarUsuario(string Usuario, string login)
+        private bool ActualizarUsuario(string Usuario, string login)
         {
             string query = "UPDATE Usuario SET Password = @Contrasena, debeCambiarPassword = 1, " +
                           " fechaUltimoCambioPassword = DateAdd(month, -30, GetDate()), VencimientoPassword = 30 " +
@@ -54,6 +54,7 @@ namespace ReiniciarClave
                 {
                     tCnn.Open();
                     tCmd.ExecuteScalar();
+                    return true;
                 }
                 catch (Exception ex)
                 {
@@ -61,6 +62,7 @@ namespace ReiniciarClave
                     Exception exception = ex;
                     Interaction.MsgBox("Se presentó un error con el mensaje: " + exception.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
                     ProjectData.ClearProjectError();
+                    return false;
                 }
                 finally
                 {
@@ -79,20 +81,23 @@ namespace ReiniciarClave
                 return false;
             }
 
-            // Validar que la contraseña contenga al menos un número
+            // Validar que la contraseña contenga al menos un número y una letra
             string password = this.TextBox5.Text.Trim();
             bool contieneNumeros = false;
+            bool contieneLetras = false;
             
             foreach (char c in password)
             {
+                if (char.IsLetter(c))
+                    contieneLetras = true;
                 if (int.TryParse(Conversions.ToString(c), out _))
                 {
                     contieneNumeros = true;
-                    break;
+                    if (contieneLetras) break;
                 }
             }
 
-            if (!contieneNumeros)
+            if (!contieneNumeros || !contieneLetras)
             {
                 Interaction.MsgBox("La contraseña debe consistir de una combinación entre números y letras." + "\r\n" +
                                  "Por favor, modifique la contraseña.", MsgBoxStyle.Critical, "Alvozo Ltda.");
@@ -127,7 +132,7 @@ namespace ReiniciarClave
                     loginSeleccionado = Conversions.ToString(row.Cells["login"].Value);
                 }
 
-                this.ActualizarUsuario(usuarioSeleccionado, loginSeleccionado);
+                if (!this.ActualizarUsuario(usuarioSeleccionado, loginSeleccionado)) return;
             }
             catch (Exception ex)
             {
@@ -135,6 +140,7 @@ namespace ReiniciarClave
                 Exception exception = ex;
                 Interaction.MsgBox("Se presentó un error con el mensaje del servidor: " + exception.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
                 ProjectData.ClearProjectError();
+                return;
             }
             finally
             {
@@ -192,14 +198,14 @@ namespace ReiniciarClave
         {
             if (this.ComboBox1.SelectedIndex == 0)
             {
-                cadenaConexion = "server=" + this.TextBox1.Text.Trim() + "; database=" +
-                               this.TextBox2.Text.Trim() + "; Persist Security Info=False; Trusted_Connection=True;";
+                cadenaConexion = new SqlConnectionStringBuilder { DataSource = this.TextBox1.Text.Trim(), InitialCatalog =
+                               this.TextBox2.Text.Trim(), PersistSecurityInfo = false, IntegratedSecurity = true }.ConnectionString;
             }
             else
             {
-                cadenaConexion = "Data Source=" + this.TextBox1.Text.Trim() + "; Initial Catalog=" +
-                               this.TextBox2.Text.Trim() + "; User Id=" + this.TextBox3.Text.Trim() + "; Password=" +
-                               this.TextBox4.Text.Trim();
+                cadenaConexion = new SqlConnectionStringBuilder { DataSource = this.TextBox1.Text.Trim(), InitialCatalog =
+                               this.TextBox2.Text.Trim(), UserID = this.TextBox3.Text.Trim(), Password =
+                               this.TextBox4.Text.Trim() }.ConnectionString;
             }
 
             SqlConnection tCnn = new SqlConnection(Principal.cadenaConexion);
