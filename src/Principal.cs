@@ -29,8 +29,7 @@ namespace ReiniciarClave
         public Principal()
         {
             this.Load += new EventHandler(this.MainFormLoad);
-            List<WeakReference> encList = Principal._ENCList;
-            lock (encList)
+            lock (Principal._ENCList)
             {
                 Principal._ENCList.Add(new WeakReference(this));
             }
@@ -59,8 +58,7 @@ namespace ReiniciarClave
                 catch (Exception ex)
                 {
                     ProjectData.SetProjectError(ex);
-                    Exception exception = ex;
-                    Interaction.MsgBox("Se presentó un error con el mensaje: " + exception.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
+                    Interaction.MsgBox("Se presentó un error con el mensaje: " + ex.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
                     ProjectData.ClearProjectError();
                     return false;
                 }
@@ -122,7 +120,6 @@ namespace ReiniciarClave
 
             try
             {
-                SqlConnection tCnn = new SqlConnection(cadenaConexion);
                 string usuarioSeleccionado = "";
                 string loginSeleccionado = "";
 
@@ -137,13 +134,9 @@ namespace ReiniciarClave
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception exception = ex;
-                Interaction.MsgBox("Se presentó un error con el mensaje del servidor: " + exception.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
+                Interaction.MsgBox("Se presentó un error con el mensaje del servidor: " + ex.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
                 ProjectData.ClearProjectError();
                 return;
-            }
-            finally
-            {
             }
 
             this.Button1.Text = "Salir";
@@ -258,8 +251,7 @@ namespace ReiniciarClave
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
-                Exception exception = ex;
-                Interaction.MsgBox("Se presentó un error con el mensaje del servidor: " + exception.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
+                Interaction.MsgBox("Se presentó un error con el mensaje del servidor: " + ex.Message, MsgBoxStyle.OkOnly, "Alvozo Ltda.");
                 ProjectData.ClearProjectError();
             }
             finally
