@@ -36,7 +36,7 @@ namespace ReiniciarClave
             this.InitializeComponent();
         }
 
-        private bool ActualizarUsuario(string Usuario, string login)
+        private bool ActualizarUsuario(string idUsuario, string login)
         {
             string query = "UPDATE Usuario SET Password = @Contrasena, debeCambiarPassword = 1, " +
                           " fechaUltimoCambioPassword = DateAdd(month, -30, GetDate()), VencimientoPassword = 30 " +
@@ -47,7 +47,7 @@ namespace ReiniciarClave
                 SqlCommand tCmd = new SqlCommand(query, tCnn);
                 tCmd.CommandType = CommandType.Text;
                 tCmd.Parameters.AddWithValue("@Contrasena", this.Criptografiar(this.TextBox5.Text.Trim(), login));
-                tCmd.Parameters.AddWithValue("@idUsuario", Usuario);
+                tCmd.Parameters.AddWithValue("@idUsuario", idUsuario);
 
                 try
                 {
@@ -120,16 +120,16 @@ namespace ReiniciarClave
 
             try
             {
-                string usuarioSeleccionado = "";
+                string idUsuarioSeleccionado = "";
                 string loginSeleccionado = "";
 
                 foreach (DataGridViewRow row in this.DataGridView1.SelectedRows)
                 {
-                    usuarioSeleccionado = Conversions.ToString(row.Cells["idUsuario"].Value);
+                    idUsuarioSeleccionado = Conversions.ToString(row.Cells["idUsuario"].Value);
                     loginSeleccionado = Conversions.ToString(row.Cells["login"].Value);
                 }
 
-                if (!this.ActualizarUsuario(usuarioSeleccionado, loginSeleccionado)) return;
+                if (!this.ActualizarUsuario(idUsuarioSeleccionado, loginSeleccionado)) return;
             }
             catch (Exception ex)
             {
@@ -155,12 +155,12 @@ namespace ReiniciarClave
 
             try
             {
-                foreach (string file2 in My.MyProject.Computer.FileSystem.GetFiles(
+                foreach (string encontrado in My.MyProject.Computer.FileSystem.GetFiles(
                     My.MyProject.Computer.FileSystem.SpecialDirectories.ProgramFiles + @"\Adobe\", 
                     SearchOption.SearchAllSubDirectories, 
                     "AcroRd32.exe"))
                 {
-                    file = file2;
+                    file = encontrado;
                     if (!Operators.CompareString(file, "", false).Equals(0))
                     {
                         break;
@@ -202,7 +202,7 @@ namespace ReiniciarClave
             }
 
             SqlConnection tCnn = new SqlConnection(Principal.cadenaConexion);
-            bool flag = false;
+            bool conectado = false;
 
             try
             {
@@ -210,18 +210,18 @@ namespace ReiniciarClave
                 if (tCnn.State == ConnectionState.Open)
                 {
                     tCnn.Close();
-                    flag = true;
+                    conectado = true;
                 }
             }
             catch (Exception ex)
             {
                 ProjectData.SetProjectError(ex);
                 Principal.cadenaConexion = "";
-                flag = false;
+                conectado = false;
                 ProjectData.ClearProjectError();
             }
 
-            return flag;
+            return conectado;
         }
 
         private void ListarAdministradores()
