@@ -18,7 +18,6 @@ namespace ReiniciarClave
     [DesignerGenerated]
     public class Principal : Form
     {
-        // Methods
         [MethodImpl(MethodImplOptions.NoInlining | MethodImplOptions.NoOptimization)]
         static Principal()
         {
@@ -161,7 +160,7 @@ namespace ReiniciarClave
                     "AcroRd32.exe"))
                 {
                     file = encontrado;
-                    if (!Operators.CompareString(file, "", false).Equals(0))
+                    if (file != "")
                     {
                         break;
                     }
@@ -1030,7 +1029,6 @@ namespace ReiniciarClave
             }
         }
 
-        // Fields
         [AccessedThroughProperty("Button1")]
         private Button _Button1;
         [AccessedThroughProperty("Button2")]
